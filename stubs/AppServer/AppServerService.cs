@@ -81,7 +81,7 @@ namespace AppServer
         public object AS_DataRequest(string ProviderName, object[] Data)
         {
             ValidarLogin();
-            return Data.Length;
+            return string.Join(",", Data);
         }
 
         public object AS_GetProviderNames()
