@@ -30,7 +30,7 @@ namespace AppServer
         public static ServiceHost Hospedar(int puerto, string servicio)
         {
             ServiceHost host = new ServiceHost(typeof(AppServerService));
-            host.AddServiceEndpoint(typeof(IAppServerService), new NetTcpBinding(SecurityMode.None), "net.tcp://localhost:" + puerto + "/" + servicio);
+            host.AddServiceEndpoint(typeof(IAppServerService), new NetTcpBinding(SecurityMode.Transport), "net.tcp://localhost:" + puerto + "/" + servicio);
             host.Open();
             return host;
         }
