@@ -8,7 +8,7 @@ namespace AppServerBridge
     [Guid("D62EB61A-07DB-4ADF-8FE7-4B97080BD7FD")]
     public interface IAppServerClient
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string servidor, string servicio);
 
         #region ProgramLogin
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
