@@ -32,8 +32,7 @@ namespace AppServerBridge
         private void InicializaServer()
         {
             Set_Appserver(g_servidor, g_servicio);
-            int num1 = this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror);
-            if (num1 == 1)
+            if (this.ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)
                 throw new COMException(g_Txterror);
         }
 
@@ -267,9 +266,8 @@ namespace AppServerBridge
             try
             {
                 g_data_in = p_data_in;
-                object[] data = (object[])p_data_in;
                 object[] pDataOUT;
-                int retVal = this.com.ProgramLogin(data, out pDataOUT, out p_txtError);
+                int retVal = this.com.ProgramLogin((object[])p_data_in, out pDataOUT, out p_txtError);
                 p_data_out = pDataOUT;
                 return retVal;
             }
@@ -341,8 +339,7 @@ namespace AppServerBridge
         {
             try
             {
-                DateTime retVal = this.com.BuscarFechaServidor();
-                return retVal;
+                return this.com.BuscarFechaServidor();
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -394,9 +391,8 @@ namespace AppServerBridge
         {
             try
             {
-                object[] pArrDemo = (object[])pArrPrograma;
                 object[] pDataOut;
-                this.com.BuscarPathProgramaArreglo(pArrDemo, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
+                this.com.BuscarPathProgramaArreglo((object[])pArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pDataOut);
                 pDataOUT = pDataOut;
             }
             catch (System.ServiceModel.FaultException e)
@@ -423,9 +419,7 @@ namespace AppServerBridge
         {
             try
             {
-                object[] data = (object[])pDataIN;
-                int retVal = this.com.GenerarRMT(data);
-                return retVal;
+                return this.com.GenerarRMT((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -451,8 +445,7 @@ namespace AppServerBridge
         {
             try
             {
-                object[] data = (object[])pDataIN;
-                this.com.AsignaEmpresa(data);
+                this.com.AsignaEmpresa((object[])pDataIN);
             }
             catch (System.ServiceModel.FaultException e)
             {
@@ -478,9 +471,8 @@ namespace AppServerBridge
         {
             try
             {
-                object[] data = (object[])pDataIN;
                 object[] pDataOut;
-                int retVal = this.com.EjecutarSQL(data, out pDataOut, out pStError);
+                int retVal = this.com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
                 pDataOUT = pDataOut;
                 return retVal;
             }
@@ -491,18 +483,16 @@ namespace AppServerBridge
             catch (System.ServiceModel.CommunicationException)
             {
                 this.InicializaServer();
-                object[] data = (object[])pDataIN;
                 object[] pDataOut;
-                int retVal = this.com.EjecutarSQL(data, out pDataOut, out pStError);
+                int retVal = this.com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
                 pDataOUT = pDataOut;
                 return retVal;
             } 
             catch (TimeoutException)
             {
                 this.InicializaServer();
-                object[] data = (object[])pDataIN;
                 object[] pDataOut;
-                int retVal = this.com.EjecutarSQL(data, out pDataOut, out pStError);
+                int retVal = this.com.EjecutarSQL((object[])pDataIN, out pDataOut, out pStError);
                 pDataOUT = pDataOut;
                 return retVal;
             } 
