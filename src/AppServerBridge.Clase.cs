@@ -1,10 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using System.ServiceModel.Description;
 using System.ServiceModel;
-using System.Security.Cryptography.X509Certificates;
-using System.Security.Cryptography;
-using System.ServiceModel.Channels;
 using AppServerBridge.ServiceReference;
 
 namespace AppServerBridge
