@@ -67,7 +67,7 @@ namespace AppServerBridge
             }
             catch (System.Exception ex)
             {
-                throw new COMException("" + ex.GetType().FullName + ex.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -77,7 +77,7 @@ namespace AppServerBridge
             if (Params is System.DBNull) Params = "";
 
             object[] a;
-            if ((Params != null) && (Params is object[]) && !(Params is System.DBNull))
+            if (Params is object[])
             {
                 a = (object[])Params;
             }
@@ -114,7 +114,7 @@ namespace AppServerBridge
             }
             catch (System.Exception ex)
             {
-                throw new COMException("" + ex.GetType().FullName + ex.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -146,11 +146,11 @@ namespace AppServerBridge
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "" + Message);
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (System.Exception ex)
             {
-                throw new COMException("" + ex.GetType().FullName + ex.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -171,11 +171,11 @@ namespace AppServerBridge
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "" + Message);
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (System.Exception ex)
             {
-                throw new COMException("" + ex.GetType().FullName + ex.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -196,12 +196,12 @@ namespace AppServerBridge
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "" + Message);
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (System.Exception ex)
             {
 
-                throw new COMException("" + ex.GetType().FullName + ex.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -222,11 +222,11 @@ namespace AppServerBridge
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "" + Message);
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (System.Exception ex)
             {
-                throw new COMException("" + ex.GetType().FullName + ex.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
 
@@ -246,12 +246,12 @@ namespace AppServerBridge
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "" + Message);
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (System.Exception ex)
             {
 
-                throw new COMException("" + ex.GetType().FullName + ex.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
         #endregion
@@ -317,15 +317,15 @@ namespace AppServerBridge
             }
             catch (System.ServiceModel.CommunicationException e)
             {
-                throw new COMException(e.GetType().FullName + "" + Message);
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (TimeoutException e)
             {
-                throw new COMException(e.GetType().FullName + "" + Message);
+                throw new COMException(e.GetType().FullName + Message);
             }
             catch (System.Exception ex)
             {
-                throw new COMException("" + ex.GetType().FullName + ex.Message);
+                throw new COMException(ex.GetType().FullName + ex.Message);
             }
         }
         #endregion
